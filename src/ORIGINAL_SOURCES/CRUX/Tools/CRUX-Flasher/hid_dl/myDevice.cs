@@ -48,7 +48,7 @@ namespace hid_dl
 
               return true;
             }
-           return true;
+           return false;
         }
         /// <summary>
         /// デバイスへのアクセスを終了する
