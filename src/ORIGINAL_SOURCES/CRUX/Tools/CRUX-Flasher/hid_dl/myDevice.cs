@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Win32.SafeHandles;
-using System.Security.Permissions;
 
 
 namespace hid_dl

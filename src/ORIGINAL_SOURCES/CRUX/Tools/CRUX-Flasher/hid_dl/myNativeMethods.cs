@@ -1,5 +1,3 @@
-using Microsoft.Win32.SafeHandles;
-using System.Security.Permissions;
 using System.Runtime.InteropServices;
 
 
@@ -7,14 +5,14 @@ namespace hid_dl
 {
     sealed class myNativeMethods
      {
-        [System.Runtime.InteropServices.DllImport("hid.dll")]
+        [DllImport("hid.dll")]
          internal static extern
              bool HidD_GetFeature(
                  int HidDeviceObject,                //HID デバイスへのハンドル
                  ref byte lpReportBuffer,            //ポインタ
                  int ReportBufferLength              //バッファの大きさ
              );
-        [System.Runtime.InteropServices.DllImport("hid.dll")]
+        [DllImport("hid.dll")]
         internal static extern
             bool HidD_SetFeature(
                 int HidDeviceObject,                //HID デバイスへのハンドル
