@@ -123,11 +123,9 @@ namespace hid_dl
         public bool HIDWrite(byte[] data, uint length)
         {
             uint wp = 0;
-            uint sl;
-            sl = _SendpackLength;
             while (length > 0)
             {
-                byte outLength = (byte)((length < sl) ? length : sl);
+                byte outLength = (byte)((length < _SendpackLength) ? length : _SendpackLength);
                 Array.Copy(data, wp, tmpdata, 0, outLength);
 
                 if (this.HIDSend(tmpdata, outLength) == false) return false;
